@@ -1,0 +1,61 @@
+using System;
+using System.Reflection;
+using SolidCore;
+using System.Windows;
+
+namespace Controls
+{
+    /// <summary>
+    /// Shows the control only while the record's property equals the stored object. Otherwise it is
+    /// collapsed or hidden, following the node's ControlAction.
+    /// </summary>
+    public class EqualityVisibilityDependencyAttribute : VisibilityDependencyAttribute
+    {
+        private Object m_object;
+
+        public EqualityVisibilityDependencyAttribute(Type dataPacketType,
+                string propertyPath, Object obj)
+            : base(dataPacketType, propertyPath)
+        {
+            m_object = obj;
+        }
+
+        public override void setVisibility(DataPacket_c dataPacket)
+        {
+            Object ourObj = m_propertyInfo.GetGetMethod().Invoke(dataPacket, null);
+
+            // With no stored object, the node's visibility is left as it was.
+            if (m_object != null)
+            {
+                Type t1 = m_object.GetType();
+                Type t2 = ourObj.GetType();
+
+                // The types must match exactly. For example, a boxed 1 (int) against a property
+                // returning 1L (long) throws rather than comparing.
+                if (t1 != t2)
+                {
+                    throw new ApplicationException(string.Format(
+                        "Object type mismatch in VisibilityDependencyAttribute ---> {0} != {1}",
+                        t1.ToString(), t2.ToString()));
+                }
+
+                Visibility vis = Visibility.Visible;
+                // The comparison uses ourObj's Equals, so boxed values and strings compare by
+                // value.
+                if (!ourObj.Equals(m_object))
+                {
+                    if (m_binding.ControlAction == InactiveState_e.eCollapsed)
+                    {
+                        vis = Visibility.Collapsed;
+                    }
+                    else
+                    {
+                        vis = Visibility.Hidden;
+                    }
+                }
+
+                m_binding.Visible = vis;
+            }
+        }
+    }
+}
