@@ -232,13 +232,13 @@ namespace Controls
         /// <summary>
         /// Lazy type filter over direct children only; nested groups are searched by FilterAttrs.
         /// </summary>
-        protected IEnumerable FilteredAttrs<T>() where T : DataAttribute
+        protected IEnumerable<T> FilteredAttrs<T>() where T : DataAttribute
         {
             foreach (DataAttribute attr in ChildAttributes)
             {
                 if (attr is T)
                 {
-                    yield return attr;
+                    yield return (T)attr;
                 }
             }
         }

@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Windows;
 using WPFRes;
 using SolidCore;
-using Environment;
 using CoreInterface;
 using EnvironmentCore;
 

@@ -1,7 +1,5 @@
 using Controls;
-using Environment;
 using WPFRes;
-using SldWPFCore;
 using System;
 using System.Linq;
 using CoreInterface;

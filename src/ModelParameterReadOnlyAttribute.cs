@@ -1,6 +1,7 @@
 using System;
 
 using CmdInterface;
+using SolidCore;
 
 namespace Controls
 {

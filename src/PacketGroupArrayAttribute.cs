@@ -3,9 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using SolidCore;
-using SolidDebug;
-using SolidExceptions;
-using SolidUtil;
 
 namespace Controls
 {

@@ -3,8 +3,6 @@ using System.Reflection;
 using System.Collections;
 using CmdInterface;
 using SolidCore;
-using SolidDebug;
-using SolidExceptions;
 
 
 namespace Controls
