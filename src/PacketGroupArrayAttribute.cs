@@ -25,6 +25,13 @@ namespace Controls
             m_packets.AddRange(dataPacketTypes);
         }
 
+        /// <summary>
+        /// The path names the parent packet's property, which the member packet types do not have.
+        /// </summary>
+        protected override void setupDataNodeProperty()
+        {
+        }
+
 
         // -------------------------------------------------------------
         //			p u b l i c   F u n c t i o n s 

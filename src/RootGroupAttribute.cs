@@ -26,6 +26,11 @@ namespace Controls
         public RootGroupAttribute() : base(typeof(DataPacket_c), "", typeof(RootGroupAttribute)) { }
         #endregion
 
+        /// <summary>
+        /// The root stands for every packet and names no property of one.
+        /// </summary>
+        protected override void setupDataNodeProperty() { }
+
         #region Variables
 
         public DataNodeDictionary NodeDictionary { get { return m_dataNodes; } }
