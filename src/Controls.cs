@@ -413,9 +413,7 @@ namespace Controls
 		/// <returns>Number of existing items.</returns>
 		public int getItemCount()
 		{
-			// The result is one less than the number of items. Three items give 2, and an empty
-			// list gives -1.
-			return m_typeCollection.Count - 1;
+			return m_typeCollection.Count;
 		}
 
 		/// <summary>Removes item string from the current collection by name.</summary>

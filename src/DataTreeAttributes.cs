@@ -196,9 +196,8 @@ namespace Controls
     {
       Type headPacketType = NodeKey.DataPacketType;
       // Wrapper packets are nested types of their head packet, so the property is looked up on the
-      // declaring type. DeclaringType is null for a type that is not nested, which would throw
-      // here.
-      if (NodeKey.DataPacketType.DeclaringType.IsSubclassOf(typeof(DataPacket_c)))// for wrapper elements only
+      // declaring type.
+      if (NodeKey.DataPacketType.DeclaringType?.IsSubclassOf(typeof(DataPacket_c)) == true)// for wrapper elements only
         headPacketType = NodeKey.DataPacketType.DeclaringType;
  
       PacketPropertyFinder_c finder = new PacketPropertyFinder_c(headPacketType, NodeKey.Leaf);
@@ -209,7 +208,7 @@ namespace Controls
     public override DataGroupAttribute FindParentNode(RootGroupAttribute root)
     {
       Type headPacketType = NodeKey.DataPacketType;
-      if (NodeKey.DataPacketType.DeclaringType.IsSubclassOf(typeof(DataPacket_c)))// for wrapper elements only
+      if (NodeKey.DataPacketType.DeclaringType?.IsSubclassOf(typeof(DataPacket_c)) == true)// for wrapper elements only
         headPacketType = NodeKey.DataPacketType.DeclaringType;
 
       string localPath = NodeKey.ParentPath;
@@ -231,16 +230,14 @@ namespace Controls
     private void AttachToSelectionAttribute(RootGroupAttribute root)
     {
       Type headPacketType = NodeKey.DataPacketType;
-      if (NodeKey.DataPacketType.DeclaringType.IsSubclassOf(typeof(DataPacket_c)))// for wrapper elements only
+      if (NodeKey.DataPacketType.DeclaringType?.IsSubclassOf(typeof(DataPacket_c)) == true)// for wrapper elements only
         headPacketType = NodeKey.DataPacketType.DeclaringType;
 
       DataNodeKey_c Key = new DataNodeKey_c(headPacketType, NodeKey.DataPath, typeof(LeafNodeAttribute));
       if (root.NodeDictionary.ContainsKey(Key))
       {
         DataAttribute attr = root.NodeDictionary[Key];
-        // IsSubclassOf is false for the exact type, so only classes derived from
-        // ModelWrapperSetAttribute get this manipulator.
-        if (attr.GetType().IsSubclassOf(typeof(ModelWrapperSetAttribute)))
+        if (attr is ModelWrapperSetAttribute)
           (attr as ModelWrapperSetAttribute).ManipulatorSet = this;
       }
     }

@@ -357,7 +357,7 @@ namespace Controls
       {
         if (retValue <= 0)
       {
-        retValue = 0.1;
+        retValue = 0.01;
       }
     }
       regControl.SetValue(keyString, retValue); 

@@ -105,18 +105,17 @@ namespace Controls {
         }
 
         /// <summary>
-        /// Required types are published before the packet is read. Manipulators are connected after
-        /// each selection, so handles added by an earlier selection are connected again for each
-        /// later one.
+        /// Required types are published before the packet is read. Manipulators are connected once
+        /// every selection has been read, so each handle is connected once.
         /// </summary>
         public override void TransferDataFromPacket ( DataPacket_c dataPacket ) {
             SelectionsCoupler.setSelectionTypesRequired ( m_selSet, SelectionListOrder );
             foreach ( PropertySelection_c sel in (List<PropertySelection_c>)m_selSet[ dataPacket.GetType() ]) {
                 sel.TransferFromPacket ( dataPacket, SelectionsCoupler, SelHandles );
-                if (ManipulatorSet != null) {
-                    foreach ( SelectionHandle_c selHandle in SelHandles ) {
-                        ManipulatorSet.ConnectToSelection( selHandle, true );
-                    }
+            }
+            if (ManipulatorSet != null) {
+                foreach ( SelectionHandle_c selHandle in SelHandles ) {
+                    ManipulatorSet.ConnectToSelection( selHandle, true );
                 }
             }
             Binding.InvalidateColors();

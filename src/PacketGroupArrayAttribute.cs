@@ -41,9 +41,9 @@ namespace Controls
         {
             foreach (Type type in m_packets)
             {
-                // Each type is keyed by this node's data path and the ModalGroupAttribute node
+                // Each type is keyed by this node's data path and the PacketGroupAttribute node
                 // kind. Types whose key is already in the root dictionary get no new group.
-                DataNodeKey_c key = new DataNodeKey_c(type, NodeKey.DataPath, typeof(ModalGroupAttribute));
+                DataNodeKey_c key = new DataNodeKey_c(type, NodeKey.DataPath, typeof(PacketGroupAttribute));
                 if (!rootGroupNode.NodeDictionary.ContainsKey(key))
                 {
                     PacketGroupAttribute packetGroup = DataGroupForType.Group(type, NodeKey.DataPath);

@@ -300,13 +300,17 @@ namespace Controls
 
         /// <summary>
         /// The subscription moves to the new packet so that later replacements are still seen, and
-        /// this group then holds the new packet.
+        /// this group then holds the new packet, whose changes its children now hear.
         /// </summary>
         private void LocalPacketReplaced(DataPacket_c oldPacket, DataPacket_c newPacket)
         {
             oldPacket.ReplacePacket -= m_replacePacketHandler;
             newPacket.ReplacePacket += m_replacePacketHandler;
             m_dataPacket = newPacket;
+            foreach (DataAttribute child in ChildAttributes)
+            {
+                child.EnsurePacketChangedEventHandler(newPacket);
+            }
         }
 
         /// <summary>

@@ -218,7 +218,7 @@ namespace Controls
         public override void ForceFocus() {
             ActiveSelection = true;
             base.ForceFocus();
-            base.InvalidateColors();
+            InvalidateColors();
         }
 
         public override void ConnectBinding(FrameworkElement element)
