@@ -201,16 +201,7 @@ namespace CmdInterface
     {
         public SubmittableContext_c(Request_c request, DataPacket_c packet, PropertyInfo nearPointProperty, CorePoint_s nearPoint)
         {
-            Request = request;
-            Packet = packet;
-            NearPointProperty = nearPointProperty;
-            NearPoint = nearPoint;
         }
-
-        public Request_c Request { get; private set; }
-        public DataPacket_c Packet { get; private set; }
-        public PropertyInfo NearPointProperty { get; private set; }
-        public CorePoint_s NearPoint { get; private set; }
     }
 
     /// <summary>

@@ -27,16 +27,10 @@ namespace CoreInterface
 
         public CoreStatus_c(string resourceId, string text, CoreSeverity_e severity, CoreDisplayType_e displayType)
         {
-            ResourceId = resourceId;
             Text = text;
-            Severity = severity;
-            DisplayType = displayType;
         }
 
-        public string ResourceId { get; private set; }
         public string Text { get; private set; }
-        public CoreSeverity_e Severity { get; private set; }
-        public CoreDisplayType_e DisplayType { get; private set; }
         public bool UseFeatureName { get; set; }
         public string FeatureName { get; set; }
     }

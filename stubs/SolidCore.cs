@@ -91,30 +91,10 @@ namespace SolidCore
 
     public class CorePoint_s
     {
-        public CorePoint_s(double x, double y, double z)
-        {
-            X = x;
-            Y = y;
-            Z = z;
-        }
-
-        public double X { get; set; }
-        public double Y { get; set; }
-        public double Z { get; set; }
     }
 
     public class CoreVector_s
     {
-        public CoreVector_s(double x, double y, double z)
-        {
-            X = x;
-            Y = y;
-            Z = z;
-        }
-
-        public double X { get; set; }
-        public double Y { get; set; }
-        public double Z { get; set; }
     }
 
     /// <summary>
