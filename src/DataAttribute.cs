@@ -21,7 +21,7 @@ namespace Controls
         /// <summary>
         /// Notifications that only refresh the view; none of them is a change of the data.
         /// </summary>
-        private static readonly string[] m_viewProperties = { "AllProps", "Enabled", "Visible", "HasFocus", "ActiveSelection", "SelHandles", "Height", "ComboBoxStrings", "newColor" };
+        private static readonly string[] m_viewProperties = { "AllProps", "Enabled", "Visible", "HasFocus", "ActiveSelection", "Height", "ComboBoxStrings", "newColor" };
 
         private DataNodeKey_c m_nodeKey;
         private DataGroupAttribute m_parent;
@@ -128,11 +128,28 @@ namespace Controls
 
         /// <summary>
         /// A change made by the user is reported up the tree. Changes made while the page updates
-        /// or closes, and notifications that only refresh the view, are not.
+        /// or closes, and notifications that only refresh the view, are not. Focus given to the
+        /// binding from outside the tree moves the tree's focus to this node.
         /// </summary>
         public virtual void propertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (UserInterface.InUpdate || UserInterface.InClose || Array.IndexOf(m_viewProperties, e.PropertyName) >= 0)
+            if (UserInterface.InUpdate || UserInterface.InClose)
+            {
+                return;
+            }
+            BindingNode_c binding = sender as BindingNode_c;
+            if (e.PropertyName == "HasFocus" && binding != null && binding.HasFocus && !binding.InternalNotify && Parent != null)
+            {
+                DataAttribute root = this;
+                while (root.Parent != null)
+                {
+                    root = root.Parent;
+                }
+                root.ClearFocus(this);
+                DefineFocus();
+                Parent.DefinePathToFocusNode();
+            }
+            if (Array.IndexOf(m_viewProperties, e.PropertyName) >= 0)
             {
                 return;
             }

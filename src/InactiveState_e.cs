@@ -1,12 +1,12 @@
 namespace Controls
 {
     /// <summary>
-    /// How a control looks while its node is inactive.
+    /// How a control looks while its node is inactive; a node without [InactiveState] is disabled.
     /// </summary>
     public enum InactiveState_e
     {
-        eEnabled,
         eDisabled,
+        eEnabled,
         eHidden,
         eCollapsed
     }

@@ -29,6 +29,15 @@ namespace Controls {
         }
 
         /// <summary>
+        /// A path that names the whole packet ("" or "ActivePacket") resolves no property.
+        /// </summary>
+        protected override void setupDataNodeProperty () {
+            if ( NodeKey.DataPath != "" && NodeKey.DataPath != "ActivePacket" ) {
+                base.setupDataNodeProperty();
+            }
+        }
+
+        /// <summary>
         /// Tries each packet type's group at DataPath, then at ParentPath. A group that already
         /// holds this attribute is skipped, so repeated calls walk to the next group. The fallback
         /// uses this node's own key.

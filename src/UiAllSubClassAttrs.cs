@@ -22,7 +22,7 @@ namespace Controls
 
         /// <summary>
         /// Subclasses are looked for in the base type's assembly; abstract ones and the base type
-        /// itself get no attribute.
+        /// itself get no attribute. Each attribute gets this one's binding.
         /// </summary>
         public List<UiAttribute> CreateAttrs()
         {
@@ -31,10 +31,22 @@ namespace Controls
             {
                 if (!subClass.IsAbstract && subClass.IsSubclassOf(m_baseType))
                 {
-                    attrs.Add(CreateAttr(subClass, m_packetPropertyPath));
+                    UiAttribute attr = CreateAttr(subClass, m_packetPropertyPath);
+                    // A binding node holds WPF types, which load only on Windows: elsewhere a
+                    // method that reads one cannot even be compiled.
+                    if (OperatingSystem.IsWindows())
+                    {
+                        HandOnBinding(attr);
+                    }
+                    attrs.Add(attr);
                 }
             }
             return attrs;
+        }
+
+        private void HandOnBinding(UiAttribute attr)
+        {
+            attr.Binding = Binding;
         }
     }
 }

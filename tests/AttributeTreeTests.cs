@@ -56,6 +56,15 @@ namespace Controls.Tests
         }
 
         [Fact]
+        public void AWholePacketListTakesOneSelectionPerWrapperProperty()
+        {
+            ModelWrapperListAttribute list = new ModelWrapperListAttribute(typeof(BoxPacket_c), "", 1);
+
+            Assert.Equal(new[] { typeof(SingleSelection_c), typeof(OptionalSelection_c), typeof(SingleSelection_c) },
+                list.SelSet[typeof(BoxPacket_c)].Select(sel => sel.GetType()));
+        }
+
+        [Fact]
         public void APacketArrayTakesTheMemberGroupOfThePacketItReads()
         {
             PacketGroupArrayAttribute shapes = new PacketGroupArrayAttribute(new[] { typeof(BoxPacket_c.Circle_c), typeof(BoxPacket_c.Square_c) }, "ActivePacket");
