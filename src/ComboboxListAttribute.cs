@@ -38,6 +38,9 @@ namespace Controls {
 		public override void TransferDataFromPacket ( DataPacket_c dataPacket ) {
 			if ( Binding is ComboBoxValueBinding_c ) {
 				ComboBoxValueBinding_c b = Binding as ComboBoxValueBinding_c;
+				// Each read fills the box anew, so the lists of an earlier read go first.
+				b.ClearItems ();
+				b.clearValueDictionary ();
 				List<string> lfst = (List<string>) m_propertyInfo1.GetGetMethod ().Invoke ( dataPacket, null );
 				List<string> lsec = null;
 				if ( m_propertyInfo2 != null ) {

@@ -99,9 +99,9 @@ namespace Controls {
                         ScreenNearPointProperty.GetSetMethod().Invoke ( dataPacket, new object[] { selHandle.ScreenPoint } );
                     }
                     if ( firstSel && NearPointProperty != null ) {
-                        firstSel = false;
                         NearPointProperty.GetSetMethod().Invoke ( dataPacket, new object[] { selHandle.NearPoint } );
                     }
+                    firstSel = false;
                     if (!orderedSels.ContainsKey ( selHandle.SelType ) ) {
                         orderedSels[selHandle.SelType] = new LinkedList<SelectionHandle_c>();
                     }
@@ -115,16 +115,20 @@ namespace Controls {
 
         /// <summary>
         /// Required types are published before the packet is read. Manipulators are connected once
-        /// every selection has been read, so each handle is connected once.
+        /// every selection has been read, and only for the handles this read added: the others
+        /// were connected when they were added.
         /// </summary>
         public override void TransferDataFromPacket ( DataPacket_c dataPacket ) {
             SelectionsCoupler.setSelectionTypesRequired ( m_selSet, SelectionListOrder );
+            SelectionHandleList_c listed = new SelectionHandleList_c ( SelHandles );
             foreach ( PropertySelection_c sel in (List<PropertySelection_c>)m_selSet[ dataPacket.GetType() ]) {
                 sel.TransferFromPacket ( dataPacket, SelectionsCoupler, SelHandles );
             }
             if (ManipulatorSet != null) {
                 foreach ( SelectionHandle_c selHandle in SelHandles ) {
-                    ManipulatorSet.ConnectToSelection( selHandle, true );
+                    if ( !listed.Contains ( selHandle ) ) {
+                        ManipulatorSet.ConnectToSelection( selHandle, true );
+                    }
                 }
             }
             Binding.InvalidateColors();
