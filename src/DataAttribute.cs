@@ -138,7 +138,7 @@ namespace Controls
                 return;
             }
             BindingNode_c binding = sender as BindingNode_c;
-            if (e.PropertyName == "HasFocus" && binding != null && binding.HasFocus && !binding.InternalNotify && Parent != null)
+            if (e.PropertyName == "HasFocus" && binding != null && binding.HasFocus && !binding.InternalNotify)
             {
                 DataAttribute root = this;
                 while (root.Parent != null)
