@@ -22,7 +22,7 @@ namespace Controls
 
         /// <summary>
         /// Subclasses are looked for in the base type's assembly; abstract ones and the base type
-        /// itself get no attribute. Each attribute gets this one's binding.
+        /// itself get no attribute.
         /// </summary>
         public List<UiAttribute> CreateAttrs()
         {
@@ -31,22 +31,10 @@ namespace Controls
             {
                 if (!subClass.IsAbstract && subClass.IsSubclassOf(m_baseType))
                 {
-                    UiAttribute attr = CreateAttr(subClass, m_packetPropertyPath);
-                    // A binding node holds WPF types, which load only on Windows: elsewhere a
-                    // method that reads one cannot even be compiled.
-                    if (OperatingSystem.IsWindows())
-                    {
-                        HandOnBinding(attr);
-                    }
-                    attrs.Add(attr);
+                    attrs.Add(CreateAttr(subClass, m_packetPropertyPath));
                 }
             }
             return attrs;
-        }
-
-        private void HandOnBinding(UiAttribute attr)
-        {
-            attr.Binding = Binding;
         }
     }
 }
