@@ -198,7 +198,6 @@ namespace Controls
 				Type type_default = vt.DefaultType;
 				List<Type> types = vt.TypeList;
 
-				ModalGroupCollection validModals = new ModalGroupCollection();
 				// If no group has the default type, index 0 is used.
 				int defaultIndex = 0;
 				foreach (KeyValuePair<int, ModalGroupAttribute> child in m_modalGroups)
@@ -211,15 +210,14 @@ namespace Controls
 					// count as a match.
 					foreach (Type t in types) { if (type.Name == t.Name) { isValid = true; break; } }
 
-					if (isValid) validModals[child.Key] = child.Value;
 					// Groups missing from the hint's list are collapsed. All groups are
 					// deactivated before the default one is shown and activated.
 					child.Value.ProcessCollapseOverride(!isValid);
 					child.Value.ActivateAttributeNode(false);
 				}
 
-				validModals[defaultIndex].ProcessCollapseOverride(false);
-				validModals[defaultIndex].ActivateAttributeNode(true);
+				m_modalGroups[defaultIndex].ProcessCollapseOverride(false);
+				m_modalGroups[defaultIndex].ActivateAttributeNode(true);
 
 				if (defaultIndex != CurrentIndex)
 				{
@@ -247,7 +245,7 @@ namespace Controls
 			// For a hint-driven change, the event gets a null path instead of the active group's
 			// data path.
 			string activePacketPath = hintAttrChange ? null : ActiveModalGroup.NodeKey.DataPath;
-			PacketTypeChanged.Invoke(packet_group, property, child, activePacketPath);
+			PacketTypeChanged?.Invoke(packet_group, property, child, activePacketPath);
 			ActiveModalGroup.InitializeFocus();
 		}
 

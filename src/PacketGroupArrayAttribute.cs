@@ -274,7 +274,7 @@ namespace Controls
             // A null property path marks a hint-driven change. The only caller passes false, so
             // the new child's data path is sent.
             string associatedProp = hintAttrChange ? null : newPacketAttr.NodeKey.DataPath;
-            PacketTypeChanged(pmr, propInfo.LeafProperty, packetData, associatedProp);
+            PacketTypeChanged?.Invoke(pmr, propInfo.LeafProperty, packetData, associatedProp);
         }
 
         public override void TransferDataToPacket(DataPacket_c dataPacket)

@@ -326,7 +326,7 @@ namespace Controls
                 {
                     dPath = sentBy.NodeKey.DataPath;
                 }
-                DataChanged(this, dPath);
+                DataChanged?.Invoke(this, dPath);
             }
             else
             {

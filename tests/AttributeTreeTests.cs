@@ -103,6 +103,29 @@ namespace Controls.Tests
         }
 
         [Fact]
+        public void AChangeInAnotherArrayMemberMakesItActiveThoughNobodyListens()
+        {
+            PacketGroupAttribute box = new PacketGroupAttribute(typeof(BoxPacket_c));
+            PacketGroupArrayAttribute shapes = new PacketGroupArrayAttribute(new[] { typeof(BoxPacket_c.Circle_c), typeof(BoxPacket_c.Square_c) }, "ActivePacket");
+            PacketGroupAttribute circle = new PacketGroupAttribute(typeof(BoxPacket_c.Circle_c), "ActivePacket");
+            PacketGroupAttribute square = new PacketGroupAttribute(typeof(BoxPacket_c.Square_c), "ActivePacket");
+            circle.Parent = shapes;
+            square.Parent = shapes;
+            Tree.Build(box, shapes, circle, square);
+            // A page holds the array in a modal container, whose AddChild loads WPF types: the
+            // array hangs straight under the box group here.
+            shapes.Parent = box;
+            FixedLeaf side = new FixedLeaf("Width", true);
+            circle.AddChild(new FixedLeaf("Width", false));
+            square.AddChild(side);
+            shapes.Enabled = true;
+
+            shapes.NotifyDataChanged(side, typeof(BoxPacket_c.Square_c));
+
+            Assert.Same(square, shapes.ActiveChild);
+        }
+
+        [Fact]
         public void AReplacedPacketMovesTheGroupToTheNewPacket()
         {
             PacketGroupAttribute box = new PacketGroupAttribute(typeof(BoxPacket_c));
