@@ -35,14 +35,15 @@ namespace Controls
         {
             if (Path.Contains(".")) {
                 Type dataType = PacketType;
-                foreach (string s in Path.Split('.')) {
-                    PropertyInfo property = getProperty(dataType, s);
+                string[] segments = Path.Split('.');
+                for (int i = 0; i < segments.Length; ++i) {
+                    PropertyInfo property = getProperty(dataType, segments[i]);
                     DataProp_c dp = new DataProp_c(dataType,property);
-                    // Every segment, the last one included, must return a SubDataPacket_c subclass
-                    // or the scan throws; only an undotted path may end on a plain value.
+                    // Every segment but the last must return a SubDataPacket_c subclass or the scan
+                    // throws; the last one may be a plain value.
                     if (property.GetGetMethod().ReturnType.IsSubclassOf(typeof(SubDataPacket_c))) {
                         dataType = property.GetGetMethod().ReturnType;
-                    } else {
+                    } else if (i < segments.Length - 1) {
                         throw new ApplicationException(string.Format("{0} is  not a subclass of {1}",
                                                                      dataType.ToString(),
                                                                      typeof(SubDataPacket_c).ToString()));

@@ -47,9 +47,11 @@ namespace Controls.Tests
         {
             ModelParameterAttribute inner = new ModelParameterAttribute(typeof(BoxPacket_c), "Box.Detail.Inner");
             Assert.Equal(typeof(BoxPacket_c.Detail_c).GetProperty("Inner"), inner.NodeKey.DataProperty);
+            ModelParameterAttribute depth = new ModelParameterAttribute(typeof(BoxPacket_c), "Box.Detail.Depth");
+            Assert.Equal(typeof(BoxPacket_c.Detail_c).GetProperty("Depth"), depth.NodeKey.DataProperty);
 
-            // Every part of a dotted path must be a sub-packet, the last one too.
-            Assert.Throws<ApplicationException>(() => new ModelParameterAttribute(typeof(BoxPacket_c), "Box.Detail.Depth"));
+            // Every part of a dotted path but the last must be a sub-packet.
+            Assert.Throws<ApplicationException>(() => new ModelParameterAttribute(typeof(BoxPacket_c), "Box.Width.Depth"));
         }
     }
 }
