@@ -208,7 +208,7 @@ namespace Controls {
             if ( wrapper != null) {
                 SelectionHandle_c oldSelHandle = null;
                 foreach ( SelectionHandle_c selHandle in SelHandles ) {
-                    if ( selHandle.CoreWrapper.Equals ( wrapper ) ) {
+                    if ( Equals ( selHandle.CoreWrapper, wrapper ) ) {
                         oldSelHandle = selHandle;
                         break;
                     }
@@ -242,7 +242,7 @@ namespace Controls {
             if ( wrapper != null) {
                 SelectionHandle_c selHandle = null;
                 foreach ( SelectionHandle_c oSelHandle in SelHandles ) {
-                    if ( oSelHandle.CoreWrapper.Equals ( wrapper ) ) {
+                    if ( Equals ( oSelHandle.CoreWrapper, wrapper ) ) {
                         selHandle = oSelHandle;
                         break;
                     }
@@ -444,7 +444,7 @@ namespace Controls {
             // selection changed.
             if (! (Binding.PreventDeselect ) | forceDeselect ) {
                 foreach ( SelectionHandle_c oSelHandle in SelHandles ) {
-                    if ( oSelHandle.CoreWrapper.Equals( selHandle.CoreWrapper ) )  {
+                    if ( Equals( oSelHandle.CoreWrapper, selHandle.CoreWrapper ) )  {
                         deselectList.Add ( oSelHandle );
                         if (ManipulatorSet != null) {
                             ManipulatorSet.DisconnectFromSelection ( oSelHandle );
