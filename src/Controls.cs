@@ -979,9 +979,6 @@ namespace Controls
 			m_popup.PlacementTarget = parentBinding.Element;
 			m_popup.Placement = PlacementMode.MousePoint;
 
-			// Suppress ESC character handling by main window.
-			m_parentBinding.Ui.SuppressEscapeHandler = true;
-
 			// Both styles must resolve to Style objects. Without them no menu is built.
 			if (popupStyleRes != null && popupStyleRes is Style && popupItemStyleRes != null && popupItemStyleRes is Style)
 			{
@@ -1032,16 +1029,13 @@ namespace Controls
 
 					if (m_listBox.Items.Count > 0)
 					{
+						// Suppress ESC character handling by main window while the menu is open;
+						// Closed allows it again.
+						m_parentBinding.Ui.SuppressEscapeHandler = true;
 						// StaysOpen is set to false after opening, so a click outside closes the
 						// menu and raises Closed.
 						m_popup.IsOpen = true;
 						m_popup.StaysOpen = false;
-					}
-					else
-					{
-						// No pop-up opens here, so Closed will never fire. The escape suppression
-						// set above has to be undone at this point.
-						m_parentBinding.Ui.SuppressEscapeHandler = false;
 					}
 				}
 			}

@@ -129,15 +129,14 @@ namespace Controls
       else if (k == Key.Tab)
       {
         var txt = Element as NumericCtrl_c;
-        string oldValue = Value;
         if (txt != null)
         {
           if (txt.RawValue != Value)
           {
             Value = txt.RawValue;
-            // The Tab key counts as handled only when committing left Value unchanged, meaning the
-            // input was rejected. Focus then stays; otherwise it moves on.
-            if (Value == oldValue)
+            // The Tab key counts as handled only when the input was rejected. Focus then stays;
+            // otherwise it moves on.
+            if (!LastValueValid)
               return true;  // handled
           }
         }
@@ -177,7 +176,7 @@ namespace Controls
           {
             if (value <= UnitsAttr.MaximumValue)
             {
-              m_string = UnitsAttr.ConvertToUi(UnitsConversion, (-1.0) * value, true, false);
+              m_string = UnitsAttr.ConvertToUi(UnitsConversion, value, true, false);
             }
           }
         }

@@ -28,11 +28,12 @@ namespace Controls
             if (m_object != null)
             {
                 Type t1 = m_object.GetType();
-                Type t2 = ourObj.GetType();
+                Type t2 = ourObj?.GetType();
 
                 // The types must match exactly. For example, a boxed 1 (int) against a property
-                // returning 1L (long) throws rather than comparing.
-                if (t1 != t2)
+                // returning 1L (long) throws rather than comparing. A null value differs from any
+                // stored object.
+                if (t2 != null && t1 != t2)
                 {
                     throw new ApplicationException(string.Format(
                         "Object type mismatch in VisibilityDependencyAttribute ---> {0} != {1}",
@@ -42,7 +43,7 @@ namespace Controls
                 Visibility vis = Visibility.Visible;
                 // The comparison uses ourObj's Equals, so boxed values and strings compare by
                 // value.
-                if (!ourObj.Equals(m_object))
+                if (!Equals(ourObj, m_object))
                 {
                     if (m_binding.ControlAction == InactiveState_e.eCollapsed)
                     {

@@ -40,7 +40,6 @@ namespace Controls
                 // earlier rejected one.
                 LastErrorStatus = null;
 
-                NoUnitsIntAttr units = UnitsAttr as NoUnitsIntAttr;
                 string stringValue = value;
 
                 if (UnitsAttr != null)
@@ -73,8 +72,8 @@ namespace Controls
 
                         // The limits come from the units attribute, not from the control range set
                         // in ConnectBinding.
-                        string min = UnitsAttr.ConvertToUi(UnitsConversion, units.MinimumDisplay, false, true);
-                        string max = UnitsAttr.ConvertToUi(UnitsConversion, units.MaximumDisplay, false, true);
+                        string min = UnitsAttr.ConvertToUi(UnitsConversion, UnitsAttr.MinimumDisplay, false, true);
+                        string max = UnitsAttr.ConvertToUi(UnitsConversion, UnitsAttr.MaximumDisplay, false, true);
 
                         string outputToolTipString = nbw + " " + min + " " + and + " " + max;
 

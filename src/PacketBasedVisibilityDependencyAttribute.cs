@@ -27,7 +27,7 @@ namespace Controls
             {
                 if (m_binding.ControlAction == InactiveState_e.eCollapsed)
                 {
-                    vis = Visibility.Visible;
+                    vis = Visibility.Collapsed;
                 }
                 else
                 {

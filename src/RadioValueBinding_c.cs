@@ -26,9 +26,8 @@ namespace Controls
 		public override void TransferParameterFromPacket(MethodInfo getMethod, object dataPacket)
 		{
 			int dataValue = (int)getMethod.Invoke(dataPacket, null);
-			// Compares the packet value with RadioItemIndex, not RadioValue, so the two must agree
-			// for the packet value to check the right button.
-			IsChecked = RadioItemIndex == dataValue;
+			// Compares the packet value with RadioValue, the value the checked button writes.
+			IsChecked = RadioValue == dataValue;
 		}
 		public int RadioValue
 		{
@@ -45,8 +44,8 @@ namespace Controls
 
 		public override void TransferParameterToRegistry(RegistryEnvironmentKey_c key)
 		{
-			// The checked button writes its index and unchecked ones write -1 to the same key, so
-			// the result depends on which button is transferred last.
+			// The checked button writes its index. An unchecked one writes -1 to the same key only
+			// while the key holds its own index, so it never overwrites the chosen one.
 			if (IsChecked)
 	        {
 				String subkeypath = key.Value;
@@ -59,7 +58,9 @@ namespace Controls
 				String subkeypath = key.Value;
 				WpfRegistrycontrol p = new WpfRegistrycontrol(subkeypath);
 				int index = -1;
-				p.SetValue(subkeypath, index);
+				int saved = -1;
+				if (p.GetIntValue(subkeypath, ref saved) && saved == RadioItemIndex)
+					p.SetValue(subkeypath, index);
 			}
 		}
 
