@@ -14,7 +14,7 @@ namespace Controls
             PacketGroupAttribute attr = null;
             foreach (PropertyInfo pi in t.GetProperties())
             {
-                Type retType = pi.GetGetMethod().ReturnType;
+                Type retType = pi.PropertyType;
                 // The && binds tighter than ||, so this matches an array of wrapper subclasses or
                 // a single wrapper subclass.
                 if (retType.IsArray &&

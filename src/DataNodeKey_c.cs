@@ -177,7 +177,7 @@ namespace Controls
 
     public override string ToString()
     {
-      return string.Format("{0}:{1}", m_propertyPath, m_dataPacketType.ToString());
+      return string.Format("{0}:{1}", m_propertyPath, m_dataPacketType);
     }
 
     private string     m_resourceName = "";
