@@ -26,8 +26,7 @@ namespace Controls
         public override bool shouldActivate(DataPacket_c dataPacket)
         {
             object currentValue = m_propertyInfo.GetGetMethod().Invoke(dataPacket, null);
-            var dummy = Binding;
-            ComboBoxBinding_c bindingDependency = Binding as ComboBoxBinding_c;
+            ComboBoxBinding_c comboBinding = Binding as ComboBoxBinding_c;
 
           
             // Both the property value and the valid value must be bools, or the casts throw.
@@ -37,20 +36,19 @@ namespace Controls
                 string control_string;
                 // A string resource named by the property is used if one exists, otherwise the raw
                 // property text is the item to remove.
-                object o = bindingDependency.Ui.FindStringResource(m_property);
-                if (o != null && o is string)
+                object resource = comboBinding.Ui.FindStringResource(m_property);
+                if (resource != null && resource is string)
                 {
-                    control_string = o as string;
+                    control_string = resource as string;
                 }
                 else
                 {
                     control_string = m_property;
                 }
 
-                var dummy2 = bindingDependency.ComboBoxStrings;
                 // Skipped on an empty list, so nothing is removed when the combo box has no items.
-                if(bindingDependency.getItemCount() > 0)
-                   bindingDependency.RemoveItemString(control_string);
+                if(comboBinding.getItemCount() > 0)
+                   comboBinding.RemoveItemString(control_string);
                 
             }
             return true;

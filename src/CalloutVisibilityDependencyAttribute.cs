@@ -53,9 +53,8 @@ namespace Controls
         {
             if (m_calloutAttribute != null)
             {
-                // The callout is Visible when the binding's Visible value casts to byte 0, and
-                // Hidden for any other value.
-                Visibility val = (byte)m_binding.Visible == 0 ? Visibility.Visible : Visibility.Hidden;
+                // The callout is Visible when the binding is Visible, and Hidden otherwise.
+                Visibility val = m_binding.Visible == Visibility.Visible ? Visibility.Visible : Visibility.Hidden;
 
                 m_calloutAttribute.Visible = val;
             }

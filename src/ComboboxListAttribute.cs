@@ -6,8 +6,8 @@ using SolidCore;
 
 namespace Controls {
 	public class ComboboxListAttribute : LeafNodeAttribute {
-		private string m_fstlst;
-		private string m_seclst;
+		private string m_textListPath;
+		private string m_valueListPath;
 
 		protected DataNodeKey_c m_key1;
 		protected PropertyInfo m_propertyInfo1;
@@ -20,8 +20,8 @@ namespace Controls {
 		/// here, not on each transfer.
 		/// </summary>
 		public ComboboxListAttribute ( Type dataPacketType, string propertyPath, string fstentry, string secentry ) : base ( dataPacketType, propertyPath ) {
-			m_fstlst = fstentry;
-			m_seclst = secentry;
+			m_textListPath = fstentry;
+			m_valueListPath = secentry;
 
 			m_key1 = new DataNodeKey_c ( dataPacketType, fstentry, typeof ( LeafNodeAttribute ) );
 			m_propertyInfo1 = new PacketPropertyFinder_c ( m_key1.DataPacketType, m_key1.Leaf ).LeafProperty;
@@ -37,33 +37,33 @@ namespace Controls {
 
 		public override void TransferDataFromPacket ( DataPacket_c dataPacket ) {
 			if ( Binding is ComboBoxValueBinding_c ) {
-				ComboBoxValueBinding_c b = Binding as ComboBoxValueBinding_c;
+				ComboBoxValueBinding_c comboBinding = Binding as ComboBoxValueBinding_c;
 				// Each read fills the box anew, so the lists of an earlier read go first.
-				b.ClearItems ();
-				b.clearValueDictionary ();
-				List<string> lfst = (List<string>) m_propertyInfo1.GetGetMethod ().Invoke ( dataPacket, null );
-				List<string> lsec = null;
+				comboBinding.ClearItems ();
+				comboBinding.clearValueDictionary ();
+				List<string> texts = (List<string>) m_propertyInfo1.GetGetMethod ().Invoke ( dataPacket, null );
+				List<string> values = null;
 				if ( m_propertyInfo2 != null ) {
-					lsec = (List<string>) m_propertyInfo2.GetGetMethod ().Invoke ( dataPacket, null );
+					values = (List<string>) m_propertyInfo2.GetGetMethod ().Invoke ( dataPacket, null );
 				}
 
-				if ( lfst != null ) {
-					int nlen = lfst.Count;
-                    int nsec = 0;
-                    if ( lsec != null ) {
-						nsec = lsec.Count;
+				if ( texts != null ) {
+					int textCount = texts.Count;
+                    int valueCount = 0;
+                    if ( values != null ) {
+						valueCount = values.Count;
 					} 
 					// A non-empty value list is read at every text position, so it must hold at
 					// least as many entries as the text list.
-					if ( nsec > 0 ) {
-						for ( int i = 0; i < nlen; ++i ) {
-							b.AddItemEntry ( i, lfst[ i ], lsec[ i ] );
+					if ( valueCount > 0 ) {
+						for ( int i = 0; i < textCount; ++i ) {
+							comboBinding.AddItemEntry ( i, texts[ i ], values[ i ] );
 						}
 					} else {
 						// With no value list, or an empty one, the value is the position: the
 						// third text gets 2.
-						for ( int i = 0; i < nlen; ++i ) {
-							b.AddItemEntry ( i, lfst[ i ], i );
+						for ( int i = 0; i < textCount; ++i ) {
+							comboBinding.AddItemEntry ( i, texts[ i ], i );
 						}
 					}
 				}

@@ -21,7 +21,7 @@ namespace Controls
 
         public delegate bool FilterAttr<T>(T attr) where T : DataAttribute;
 
-        private ChildAttributeList m_childGroups = new ChildAttributeList();
+        private ChildAttributeList m_childAttributes = new ChildAttributeList();
 
         public DataGroupAttribute(Type dataPacketType, string propertyPath, Type attributeType) :
             base(dataPacketType, propertyPath, attributeType)
@@ -38,7 +38,7 @@ namespace Controls
             {
                 throw new ApplicationException("Can't add child to self");
             }
-            m_childGroups.Add(child);
+            m_childAttributes.Add(child);
         }
 
         /// <summary>
@@ -54,7 +54,7 @@ namespace Controls
         {
             get
             {
-                return m_childGroups;
+                return m_childAttributes;
             }
         }
 
@@ -274,12 +274,7 @@ namespace Controls
         /// </summary>
         public ModalGroupAttribute FindActiveModalAttribute()
         {
-            ModalGroupAttribute modalAttr = FilterAttrs<ModalGroupAttribute>(attr => attr.Enabled);
-            if (modalAttr != null)
-            {
-                return modalAttr;
-            }
-            return null;
+            return FilterAttrs<ModalGroupAttribute>(attr => attr.Enabled);
         }
 
         public PacketGroupAttribute FindSatisfiedPacketAttribute()

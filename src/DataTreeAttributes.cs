@@ -257,11 +257,11 @@ namespace Controls
 
     public void ConnectToSelection(SelectionHandle_c selHandle, bool takeFromPacket)
     {
-      ManipulatorBinding_c finder = MultipleManipulatorBinding.AddManipulatorBinding(selHandle);
+      ManipulatorBinding_c manipulatorBinding = MultipleManipulatorBinding.AddManipulatorBinding(selHandle);
       // The coupler setter accepts only its first value, so for a binding reused with another
       // selection this assignment has no effect.
-      finder.ManipulatorCoupler = selHandle.ManipulatorCoupler;
-      finder.PropertyChanged += PropertyChangedEvent; // hook to changed events
+      manipulatorBinding.ManipulatorCoupler = selHandle.ManipulatorCoupler;
+      manipulatorBinding.PropertyChanged += PropertyChangedEvent; // hook to changed events
 
       // Parent must be a PacketGroupAttribute; otherwise the as-cast yields null and reading
       // DataPacket throws.
@@ -269,14 +269,14 @@ namespace Controls
       foreach (ManipulatorValueAttribute value in m_values)
       {
         ManipulatorValueBinding_c binding = value.CreateManipulatorValueBinding();
-        finder.AddValueBinding(binding);
+        manipulatorBinding.AddValueBinding(binding);
         // Each value gets a new binding and entry per selection; takeFromPacket decides whether
         // the initial value comes from the packet.
         binding.ConnectToSelection(packet, selHandle.ManipulatorCoupler, takeFromPacket);
       }
       // Runs after all value bindings are added, so every entry is pushed to the handle once with
       // the current wrapper values.
-      finder.UpdateManipulator();
+      manipulatorBinding.UpdateManipulator();
     }
     #endregion
 
@@ -480,11 +480,9 @@ namespace Controls
       foreach (ManipulatorValueBinding_c valueBind in ValueBindingList)
       {
         // here for radius.  See typeChoiceBinding_c
-        object wr1 = valueBind.ManipulatorEntry.Wrapper;
-
         if (valueBind.ManipulatorEntry.Wrapper is SolidToSheetMetalRequest_c.BendRipMainPacket_c.EdgeFaceBendWrapper_w)
         {
-          SolidToSheetMetalRequest_c.BendRipMainPacket_c.EdgeFaceBendWrapper_w wr = (SolidToSheetMetalRequest_c.BendRipMainPacket_c.EdgeFaceBendWrapper_w)wr1;
+          SolidToSheetMetalRequest_c.BendRipMainPacket_c.EdgeFaceBendWrapper_w wr = (SolidToSheetMetalRequest_c.BendRipMainPacket_c.EdgeFaceBendWrapper_w)valueBind.ManipulatorEntry.Wrapper;
 
           // Only if this is a face
           if (wr.IsFaceType)

@@ -23,8 +23,7 @@ namespace Controls
 		{
 			if (!UserInterface.IsCreate)
 			{
-				Visibility packetValue = Visibility.Collapsed;
-				m_binding.Visible = packetValue;
+				m_binding.Visible = Visibility.Collapsed;
 			}
 		}
 	}

@@ -10,34 +10,34 @@ namespace Controls
 	public class EditVisibilityDependencyAttribute
 								: VisibilityDependencyAttribute
 	{
-		private string m_visiblity;
+		private string m_visibility;
 
 		// Constructor ------------------------------------------------------
 		public EditVisibilityDependencyAttribute(Type dataPacketType,
 				string propertyPath, string visibilityVal)
 				: base(dataPacketType, propertyPath)
 		{
-			m_visiblity = visibilityVal;
+			m_visibility = visibilityVal;
 		}
 
 		public override void setVisibility(DataPacket_c dataPacket)
 		{
-			Visibility packetValue = Visibility.Visible;
+			Visibility visibility = Visibility.Visible;
 
 			if (!UserInterface.IsCreate)
 			{
 				// Matching is exact and case-sensitive. Any other text leaves the control Visible,
 				// and a null string throws when editing.
-				if (m_visiblity.Equals("Hidden"))
+				if (m_visibility.Equals("Hidden"))
 				{
-					packetValue = Visibility.Hidden;
+					visibility = Visibility.Hidden;
 				}
-				else if (m_visiblity.Equals("Collapsed"))
+				else if (m_visibility.Equals("Collapsed"))
 				{
-					packetValue = Visibility.Collapsed;
+					visibility = Visibility.Collapsed;
 				}
 			}
-			m_binding.Visible = packetValue;
+			m_binding.Visible = visibility;
 		}
 	}
 }

@@ -22,28 +22,28 @@ namespace Controls
 
         public override void setVisibility(DataPacket_c dataPacket)
         {
-            Object ourObj = m_propertyInfo.GetGetMethod().Invoke(dataPacket, null);
+            Object packetValue = m_propertyInfo.GetGetMethod().Invoke(dataPacket, null);
 
             // With no stored object, the node's visibility is left as it was.
             if (m_object != null)
             {
-                Type t1 = m_object.GetType();
-                Type t2 = ourObj?.GetType();
+                Type storedType = m_object.GetType();
+                Type valueType = packetValue?.GetType();
 
                 // The types must match exactly. For example, a boxed 1 (int) against a property
                 // returning 1L (long) throws rather than comparing. A null value differs from any
                 // stored object.
-                if (t2 != null && t1 != t2)
+                if (valueType != null && storedType != valueType)
                 {
                     throw new ApplicationException(string.Format(
                         "Object type mismatch in VisibilityDependencyAttribute ---> {0} != {1}",
-                        t1.ToString(), t2.ToString()));
+                        storedType.ToString(), valueType.ToString()));
                 }
 
                 Visibility vis = Visibility.Visible;
-                // The comparison uses ourObj's Equals, so boxed values and strings compare by
+                // The comparison uses packetValue's Equals, so boxed values and strings compare by
                 // value.
-                if (!Equals(ourObj, m_object))
+                if (!Equals(packetValue, m_object))
                 {
                     if (m_binding.ControlAction == InactiveState_e.eCollapsed)
                     {

@@ -73,12 +73,12 @@ namespace Controls
             // attribute, this value is dropped without notice.
             if (root.NodeDictionary.ContainsKey(dnk))
             {
-                DataAttribute l_dataAttr = root.NodeDictionary[dnk];
+                DataAttribute dataAttr = root.NodeDictionary[dnk];
 
-                if (l_dataAttr is ManipulatorAttribute)
+                if (dataAttr is ManipulatorAttribute)
                 {
-                    ManipulatorAttribute l_operatorAttr = l_dataAttr as ManipulatorAttribute;
-                    l_operatorAttr.addValueAttribute(this);
+                    ManipulatorAttribute manipulatorAttr = dataAttr as ManipulatorAttribute;
+                    manipulatorAttr.addValueAttribute(this);
                 }
             }
         }

@@ -14,7 +14,7 @@ namespace Controls
 	/// </summary>
 	public class ModalGroupContainerAttribute : ItemGroupContainerAttribute
 	{
-		private ValidTypesHintAttr m_validTypes;
+		private ValidTypesHintAttr m_validTypesHint;
 
 		public class ModalGroupCollection : Dictionary<int, ModalGroupAttribute> { }
 		private ModalGroupCollection m_modalGroups = new ModalGroupCollection();
@@ -85,7 +85,6 @@ namespace Controls
 			if (comboBinding != null)
 				foreach (KeyValuePair<int, ModalGroupAttribute> child in m_modalGroups)
 				{
-					var itemString = comboBinding.GetItemString(child.Key);
 					// Each item text is replaced with the group's string resource, addressed by
 					// the collection key.
 					comboBinding.SetItemString(child.Key, child.Value.StringResource);
@@ -190,7 +189,6 @@ namespace Controls
 			var valHint = ValidTypesHint;
 			if (valHint != null)
 			{
-				var leafProperty = NodeKey.DataProperty;
 				// Values are written to the packet first, so the hint computes valid types from
 				// the current input.
 				TransferDataToPacket(packet);
@@ -283,8 +281,8 @@ namespace Controls
 
 		public ValidTypesHintAttr ValidTypesHint
 		{
-			get { return m_validTypes; }
-			set { m_validTypes = value; }
+			get { return m_validTypesHint; }
+			set { m_validTypesHint = value; }
 		}
 	}
 }

@@ -34,7 +34,6 @@ namespace Controls
                 // last one wins.
                 foreach (object optionalModel in attributes)
                 {
-                    OptionalModelRef optionalModelRef = (OptionalModelRef)optionalModel;
                     m_propertySel = new OptionalSelection_c(wrapperType, NodeKey.DataProperty, SelectionListOrder);
                 }
                 // Without that attribute, the selection defaults to a single required selection.

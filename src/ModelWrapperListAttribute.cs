@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using CmdInterface;
 
 namespace Controls
@@ -19,7 +18,7 @@ namespace Controls
 			Type packetType = NodeKey.DataPacketType;
 			string packetPath = NodeKey.DataPath;
 
-			SelectionList_c valList = ((SortedList<Type, SelectionList_c>)SelSet)[packetType];
+			SelectionList_c valList = SelSet[packetType];
 
 			// An empty path or "ActivePacket" processes the whole packet; any other path processes
 			// only that property.

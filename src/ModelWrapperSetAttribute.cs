@@ -69,7 +69,7 @@ namespace Controls {
             get {
                 foreach (Type packetType in m_selSet.Keys) {
                 string stypes = string.Format ( "DataPacket: {0}->{1} ", packetType.ToString(), NodeKey.DataPath );
-                    foreach ( PropertySelection_c sel in (List<PropertySelection_c>)m_selSet[ packetType ]) {
+                    foreach ( PropertySelection_c sel in m_selSet[ packetType ]) {
                         stypes += string.Format ( " Selection {0} : ", sel.GetType().ToString() );
                         foreach ( Type stype in sel.Matches () ) {
                             stypes += string.Format ( "{0} ", stype.ToString() );
@@ -108,7 +108,7 @@ namespace Controls {
                     orderedSels[ selHandle.SelType ].AddLast ( selHandle );
             }
 
-            foreach ( PropertySelection_c sel in (List<PropertySelection_c>)m_selSet[ dataPacket.GetType() ]) {
+            foreach ( PropertySelection_c sel in m_selSet[ dataPacket.GetType() ]) {
                 sel.TransferToPacket ( dataPacket, SelectionsCoupler, orderedSels );
             }
         }
@@ -121,7 +121,7 @@ namespace Controls {
         public override void TransferDataFromPacket ( DataPacket_c dataPacket ) {
             SelectionsCoupler.setSelectionTypesRequired ( m_selSet, SelectionListOrder );
             SelectionHandleList_c listed = new SelectionHandleList_c ( SelHandles );
-            foreach ( PropertySelection_c sel in (List<PropertySelection_c>)m_selSet[ dataPacket.GetType() ]) {
+            foreach ( PropertySelection_c sel in m_selSet[ dataPacket.GetType() ]) {
                 sel.TransferFromPacket ( dataPacket, SelectionsCoupler, SelHandles );
             }
             if (ManipulatorSet != null) {
@@ -139,7 +139,7 @@ namespace Controls {
         /// whether or not a handle came back.
         /// </summary>
         private void AddWrapper ( DataPacket_c dataPacket, WrapperAddedEventArgs_c wrapperArgs ) {
-            foreach ( PropertySelection_c sel in (List<PropertySelection_c>)m_selSet[ dataPacket.GetType() ]) {
+            foreach ( PropertySelection_c sel in m_selSet[ dataPacket.GetType() ]) {
                 SelectionHandle_c selHandle = sel.TransferFromEventArgs ( wrapperArgs, SelectionsCoupler, SelHandles ); 
                 if ( (ManipulatorSet == null) || (selHandle == null) ) {
                     break;
@@ -276,13 +276,13 @@ namespace Controls {
             base.keyEvent ( binding, ctrl, k);
 
             if (k == Key.Delete && (ctrl is ListBox) && !Binding.IsDerived) {
-                IList l = (ctrl as ListBox).SelectedItems;
-                if (l.Count > 0) {
+                IList selectedItems = (ctrl as ListBox).SelectedItems;
+                if (selectedItems.Count > 0) {
                     // Copies the highlighted handles first, because RemoveSelection changes
                     // SelHandles, which the list box shows. Items that are not handles are
                     // ignored.
                     SelectionHandleList_c selHandles = new SelectionHandleList_c();
-                    foreach ( Object item in l ) {
+                    foreach ( Object item in selectedItems ) {
                         if ( item is SelectionHandle_c ) {
                             selHandles.Add ( item as SelectionHandle_c );
                         }
@@ -291,10 +291,9 @@ namespace Controls {
                         RemoveSelection ( selHandle, true );
                     }
                     SelectionBinding.invalidateSelHandles(); 
-                    BindingNode_c bn = binding as BindingNode_c;
-                    if ( bn != null ) {
-                        bn.ForceFocus();
-                        bn.InvalidateColors();
+                    if ( binding != null ) {
+                        binding.ForceFocus();
+                        binding.InvalidateColors();
                     }
                     else
                         UserInterface.InitializeFocus();
@@ -337,8 +336,6 @@ namespace Controls {
 
         public override void BuildParentChild ( RootGroupAttribute rootGroup ) {
             foreach (Type packetType in m_selSet.Keys) {
-                DataNodeKey_c leafNodeKey = new DataNodeKey_c( packetType, NodeKey.DataPath, typeof(LeafNodeAttribute) ); 
-
                 // FindParentNode skips groups already holding this attribute, so each pass
                 // attaches to a different packet group. Parent is left pointing at the last one.
                 Parent = FindParentNode ( rootGroup );
@@ -391,7 +388,7 @@ namespace Controls {
         /// </summary>
         public override bool HadAnyMissingRefAtStartup ( DataPacket_c packet ) {
             foreach ( Type packetType in m_selSet.Keys ) {
-                foreach ( PropertySelection_c selection in (List<PropertySelection_c>)m_selSet[packetType]) {
+                foreach ( PropertySelection_c selection in m_selSet[packetType]) {
                     if (selection.FoundMissingRef ) {
                         if (packet.DisplayWarningForMissingRef ( NodeKey.DataProperty ) ) {
                             PM.CoreStatus_c cmdStatus = new PM.CoreStatus_c ( "MissingRefError_ReferencesRemoved", null, PM.CoreSeverity_e.Warning,  PM.CoreDisplayType_e.ToolTip );
@@ -516,7 +513,7 @@ namespace Controls {
             }
             // Stays true only if every list that refuses this sel type or submit check reports
             // IsLimited. A single unlimited list that refuses the pick rejects it outright.
-            bool unlimited = true;
+            bool allLimited = true;
             foreach ( Type packetType in m_selSet.Keys ) {
                 SelectionList_c selList = m_selSet[ packetType ];
                 if ( selList.willTakeSelType ( selHandle.SelType ) && CheckSubmittable ( request, packet, selHandle)) {
@@ -535,13 +532,13 @@ namespace Controls {
                     continue;
                 }
                 if ( ! selList.IsLimited() ) {
-                    unlimited = false;
+                    allLimited = false;
                 }
                 // Runs once for each list that does not accept the pick, so the new handle's
                 // coupler may be destroyed more than once before a later list takes it.
                 selHandle.DestroyManipulatorCoupler ();
             }
-            if (!unlimited) {
+            if (!allLimited) {
                 return false;
             }
             // Second pass: replacement. If the list has no opening for this type, an existing

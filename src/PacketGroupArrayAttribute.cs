@@ -14,7 +14,7 @@ namespace Controls
     public class PacketGroupArrayAttribute : ModalGroupAttribute
     {
         private PacketGroupAttribute m_activeChild;
-        private List<Type> m_packets = new List<Type>();
+        private List<Type> m_packetTypes = new List<Type>();
 
         /// <summary>
         /// The first entry in dataPacketTypes becomes this node's own packet type, so the array
@@ -22,7 +22,7 @@ namespace Controls
         /// </summary>
         public PacketGroupArrayAttribute(Type[] dataPacketTypes, string propertyPath) : base(dataPacketTypes[0], propertyPath, typeof(PacketGroupArrayAttribute))
         {
-            m_packets.AddRange(dataPacketTypes);
+            m_packetTypes.AddRange(dataPacketTypes);
         }
 
         /// <summary>
@@ -39,7 +39,7 @@ namespace Controls
 
         public void CreateChildPacketGroups(RootGroupAttribute rootGroupNode, PropertyInfo propInfo)
         {
-            foreach (Type type in m_packets)
+            foreach (Type type in m_packetTypes)
             {
                 // Each type is keyed by this node's data path and the PacketGroupAttribute node
                 // kind. Types whose key is already in the root dictionary get no new group.
@@ -70,7 +70,7 @@ namespace Controls
 
         public override bool modalGroupForPacketType(Type t)
         {
-            foreach (Type type in m_packets)
+            foreach (Type type in m_packetTypes)
             {
                 if (type == t) return true;
             }
@@ -261,20 +261,20 @@ namespace Controls
             // exception below is thrown.
             ActiveChild = newPacketAttr;
 
-            PacketGroupAttribute pmr = ParentPacketGroup;
-            if (pmr == null)
+            PacketGroupAttribute parentGroup = ParentPacketGroup;
+            if (parentGroup == null)
             {
                 throw new System.ApplicationException(string.Format("No PacketGroupAttribute in path to root"));
             }
 
-            DataPacket_c parentPacketData = pmr.DataPacket;
+            DataPacket_c parentPacketData = parentGroup.DataPacket;
             DataPacket_c packetData = ActiveChild.DataPacket;
 
-            PacketPropertyFinder_c propInfo = new PacketPropertyFinder_c(parentPacketData.GetType(), NodeKey.Leaf);
+            PacketPropertyFinder_c finder = new PacketPropertyFinder_c(parentPacketData.GetType(), NodeKey.Leaf);
             // A null property path marks a hint-driven change. The only caller passes false, so
             // the new child's data path is sent.
             string associatedProp = hintAttrChange ? null : newPacketAttr.NodeKey.DataPath;
-            PacketTypeChanged?.Invoke(pmr, propInfo.LeafProperty, packetData, associatedProp);
+            PacketTypeChanged?.Invoke(parentGroup, finder.LeafProperty, packetData, associatedProp);
         }
 
         public override void TransferDataToPacket(DataPacket_c dataPacket)
