@@ -129,8 +129,7 @@ namespace Controls
 		{
 			string keyStr = key.Value;
 			WpfRegistrycontrol registry = new WpfRegistrycontrol(keyStr);
-			bool value = IsChecked;
-			registry.SetValue(keyStr, value);
+			registry.SetValue(keyStr, IsChecked);
 		}
 
 		public override void TransferParameterFromRegistry(

@@ -341,8 +341,8 @@ namespace Controls
 
             if (evtWasValid && sender is Control)
             {
-                Control node = sender as Control;
-                NotifyKeyEvent(node, k);
+                Control ctrl = sender as Control;
+                NotifyKeyEvent(ctrl, k);
             }
 
             return evtWasValid;

@@ -642,10 +642,10 @@ namespace Controls
 				object val = m_valueDictionary[this.ComboBoxIndex];
 				// MethodInfo.Invoke takes its arguments as an object array. The boxed int or
 				// string is passed to the setter as stored.
-				object[] value = {val};
+				object[] arguments = {val};
 				// When the current index has no mapping, nothing is written and the packet keeps
 				// its old value.
-				setMethod.Invoke(dataPacket, value);
+				setMethod.Invoke(dataPacket, arguments);
 			}
 		}
 
@@ -1304,12 +1304,12 @@ namespace Controls
 		{
 			// Only a bool node paired with an expander as the other node is linked. Any other
 			// pairing is silently ignored.
-			BoolBinding_c bool_c = node as BoolBinding_c;
-			ExpanderBinding_c expander_c = otherNode as ExpanderBinding_c;
+			BoolBinding_c boolBinding = node as BoolBinding_c;
+			ExpanderBinding_c expanderBinding = otherNode as ExpanderBinding_c;
 
-			if (bool_c != null && expander_c != null)
+			if (boolBinding != null && expanderBinding != null)
 			{
-				bool_c.ParentExpander = expander_c;
+				boolBinding.ParentExpander = expanderBinding;
 			}
 		}
 

@@ -36,8 +36,7 @@ namespace Controls
         object[] attrs = propInfo.GetCustomAttributes(typeof(UnitsAttr), false);
         for (int i = 0; i < attrs.Length; ++i)
         {
-          UnitsAttr unitsAttr = (UnitsAttr)attrs[i];
-          UnitsAttr = unitsAttr;
+          UnitsAttr = (UnitsAttr)attrs[i];
           break;
         }
         if (UnitsAttr == null)
@@ -75,16 +74,14 @@ namespace Controls
           return;
 
         LastErrorStatus = null;
-        string val = value;
-
         if (UnitsAttr != null)
         {
           // Valid input goes to system units and is formatted back, so the control shows the
           // normalized text.
-          if (UnitsAttr.IsValidValueString(UnitsConversion, val))
+          if (UnitsAttr.IsValidValueString(UnitsConversion, value))
           {
               LastValueValid = true;
-              m_double = UnitsAttr.ConvertToSystem(UnitsConversion, val);
+              m_double = UnitsAttr.ConvertToSystem(UnitsConversion, value);
               m_string = UnitsAttr.ConvertToUi(UnitsConversion, m_double, true, false);
               ResetText(m_string);
               NotifyPropertyChanged("Value");   
@@ -227,14 +224,13 @@ namespace Controls
       try
       {
         string convBack = (UnitsAttr.ConvertToUiValue(UnitsConversion, UnitsAttr.ConvertToSystem(UnitsConversion, str)));
-        if (Double.TryParse((UnitsAttr.ConvertToUiValue(UnitsConversion, UnitsAttr.ConvertToSystem(UnitsConversion, str))), out val))
+        if (Double.TryParse(convBack, out val))
         {
           val = Double.Parse(convBack, System.Globalization.CultureInfo.InvariantCulture);
           return val;
         }
 
-        string _UiVal = (UnitsAttr.ConvertToUiValue(UnitsConversion, UnitsAttr.ConvertToSystem(UnitsConversion, str)));
-        val = UnitsAttr.convertToUiLengthVal(UnitsConversion, _UiVal);
+        val = UnitsAttr.convertToUiLengthVal(UnitsConversion, convBack);
       }
       catch (ArgumentException)
       {
@@ -264,8 +260,7 @@ namespace Controls
         }
         else
         {
-          string _minVal = UnitsAttr.ConvertToUiValue(UnitsConversion, UnitsAttr.MinimumValue);
-          doubleVal = UnitsAttr.convertToUiLengthVal(UnitsConversion, _minVal);
+          doubleVal = UnitsAttr.convertToUiLengthVal(UnitsConversion, minUi);
 
           txt.MinimumValue= doubleVal;
         }
@@ -281,8 +276,7 @@ namespace Controls
         }
         else
         {
-          string _maxVal = UnitsAttr.ConvertToUiValue(UnitsConversion, UnitsAttr.MaximumValue);
-          doubleVal = UnitsAttr.convertToUiLengthVal(UnitsConversion, _maxVal);
+          doubleVal = UnitsAttr.convertToUiLengthVal(UnitsConversion, maxUi);
 
           txt.MaximumValue= doubleVal;
         }
@@ -296,8 +290,7 @@ namespace Controls
         }
         else
         {
-          string _stepVal = UnitsAttr.ConvertToUiValue(UnitsConversion, UnitsAttr.StepValue(UnitsConversion));
-          doubleVal = UnitsAttr.convertToUiLengthVal(UnitsConversion, _stepVal);
+          doubleVal = UnitsAttr.convertToUiLengthVal(UnitsConversion, stepUi);
           txt.StepValue = doubleVal;
         }
         

@@ -82,22 +82,21 @@ namespace Controls
     {
       string fullKey = key.Value;
 
-      WpfRegistrycontrol wrc = new WpfRegistrycontrol(fullKey);
+      WpfRegistrycontrol registry = new WpfRegistrycontrol(fullKey);
 
-      bool value = IsChecked;
-      wrc.SetValue(fullKey, value);
+      registry.SetValue(fullKey, IsChecked);
     }
 
     public override void TransferParameterFromRegistry(RegistryEnvironmentKey_c key)
     {
       string fullKey = key.Value;
 
-      WpfRegistrycontrol wrc = new WpfRegistrycontrol(fullKey);
+      WpfRegistrycontrol registry = new WpfRegistrycontrol(fullKey);
       bool value = false;
 
       // IsChecked keeps its current value (open after construction) when the registry read fails
       // or the key is missing.
-      if (wrc.GetBoolValue(fullKey, ref value))
+      if (registry.GetBoolValue(fullKey, ref value))
       {
         IsChecked = value;
       }

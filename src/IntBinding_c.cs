@@ -40,18 +40,16 @@ namespace Controls
                 // earlier rejected one.
                 LastErrorStatus = null;
 
-                string stringValue = value;
-
                 if (UnitsAttr != null)
                 {
-                    if (UnitsAttr.IsValidValueString(UnitsConversion, stringValue))
+                    if (UnitsAttr.IsValidValueString(UnitsConversion, value))
                     {
                         LastValueValid = true;
                         //Convert measurement to internal units
-                        double t_double = UnitsAttr.ConvertToSystem(UnitsConversion, stringValue);
+                        double systemValue = UnitsAttr.ConvertToSystem(UnitsConversion, value);
 
                         //Track integer and string values
-                        m_int = (int)t_double;
+                        m_int = (int)systemValue;
                         // The cast truncates toward zero, so 3.7 becomes 3 and -3.7 becomes -3.
                         // The string is rebuilt from the integer so the field shows the stored
                         // whole number.
@@ -67,19 +65,19 @@ namespace Controls
                         // and LastErrorStatus report it.
                         LastValueValid = false;
 
-                        string nbw = Ui.FindStringResource("PleaseEnterNumberBetween");
-                        string and = Ui.FindStringResource("And");
+                        string numberBetween = Ui.FindStringResource("PleaseEnterNumberBetween");
+                        string andText = Ui.FindStringResource("And");
 
                         // The limits come from the units attribute, not from the control range set
                         // in ConnectBinding.
                         string min = UnitsAttr.ConvertToUi(UnitsConversion, UnitsAttr.MinimumDisplay, false, true);
                         string max = UnitsAttr.ConvertToUi(UnitsConversion, UnitsAttr.MaximumDisplay, false, true);
 
-                        string outputToolTipString = nbw + " " + min + " " + and + " " + max;
+                        string outputToolTipString = numberBetween + " " + min + " " + andText + " " + max;
 
-                        CoreStatus_c cs = new CoreStatus_c(null, outputToolTipString, CoreSeverity_e.Error);
-                        Ui.DisplayToolTip(cs, Element);
-                        LastErrorStatus = cs;
+                        CoreStatus_c status = new CoreStatus_c(null, outputToolTipString, CoreSeverity_e.Error);
+                        Ui.DisplayToolTip(status, Element);
+                        LastErrorStatus = status;
                     }
 
                 }
@@ -186,7 +184,7 @@ namespace Controls
             if (element is NumericCtrl_c)
             {
                 //Setup numeric measurement
-                (element as NumericCtrl_c).UnitInterface = UnitsAttr as Unitsinterface;
+                (element as NumericCtrl_c).UnitInterface = UnitsAttr;
                 (element as NumericCtrl_c).MinimumValue = 1;
                 (element as NumericCtrl_c).MaximumValue = 100000;
                 (element as NumericCtrl_c).StepValue = 1;
@@ -221,22 +219,21 @@ namespace Controls
         public override void TransferParameterToRegistry(RegistryEnvironmentKey_c key)
         {
 
-            string appName = key.Value;
+            string keyName = key.Value;
             // key.Value serves as both the registry location and the value name.
-            EnvironmentCore.WpfRegistrycontrol reg = new EnvironmentCore.WpfRegistrycontrol(appName);
-            Int32 value = Integer;
-            reg.SetValue(appName, value);
+            EnvironmentCore.WpfRegistrycontrol reg = new EnvironmentCore.WpfRegistrycontrol(keyName);
+            reg.SetValue(keyName, Integer);
 
         }
 
         public override void TransferParameterFromRegistry(RegistryEnvironmentKey_c key)
         {
 
-            string appName = key.Value;
-            EnvironmentCore.WpfRegistrycontrol reg = new EnvironmentCore.WpfRegistrycontrol(appName);
+            string keyName = key.Value;
+            EnvironmentCore.WpfRegistrycontrol reg = new EnvironmentCore.WpfRegistrycontrol(keyName);
             Int32 value = 0;
             // If the read fails, Integer keeps its current value.
-            if (reg.GetIntValue(appName, ref value))
+            if (reg.GetIntValue(keyName, ref value))
             {
                 Integer = value;
             }

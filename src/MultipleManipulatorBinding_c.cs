@@ -22,7 +22,7 @@ namespace Controls
             {
             }
         }
-        private ManipulatorDictionary_c m_manipulatorBingings = new ManipulatorDictionary_c();
+        private ManipulatorDictionary_c m_manipulatorBindings = new ManipulatorDictionary_c();
         public MultipleManipulatorBinding_c()
             : base(true)
         {
@@ -51,29 +51,29 @@ namespace Controls
         /// </summary>
         public ManipulatorBinding_c AddManipulatorBinding(SelectionHandle_c selHandle)
         {
-            if (m_manipulatorBingings.ContainsKey(selHandle))
+            if (m_manipulatorBindings.ContainsKey(selHandle))
             {
                 throw new System.ApplicationException("A manipulator binding already exists for this selection.");
             }
-            m_manipulatorBingings[selHandle] = new ManipulatorBinding_c();
-            return m_manipulatorBingings[selHandle];
+            m_manipulatorBindings[selHandle] = new ManipulatorBinding_c();
+            return m_manipulatorBindings[selHandle];
         }
         public void RemoveManipulatorBinding(SelectionHandle_c selHandle)
         {
             // Removing an unknown handle does nothing.
-            if (m_manipulatorBingings.ContainsKey(selHandle))
+            if (m_manipulatorBindings.ContainsKey(selHandle))
             {
-                ManipulatorBinding_c mplr = m_manipulatorBingings[selHandle];
+                ManipulatorBinding_c mplr = m_manipulatorBindings[selHandle];
                 // Value bindings are cleared before the manipulators are destroyed, and the entry
                 // is only then dropped from the dictionary.
                 mplr.ClearValueBindings();
                 mplr.destroyManipulators();
-                m_manipulatorBingings.Remove(selHandle);
+                m_manipulatorBindings.Remove(selHandle);
             }
         }
         public void UpdateManipulators()
         {
-            foreach (ManipulatorBinding_c mplr in m_manipulatorBingings.Values)
+            foreach (ManipulatorBinding_c mplr in m_manipulatorBindings.Values)
             {
                 mplr.UpdateManipulator();
             }
@@ -84,7 +84,7 @@ namespace Controls
         /// </summary>
         public void destroyManipulators()
         {
-            foreach (ManipulatorBinding_c mplr in m_manipulatorBingings.Values)
+            foreach (ManipulatorBinding_c mplr in m_manipulatorBindings.Values)
             {
                 mplr.destroyManipulators();
             }
@@ -93,7 +93,7 @@ namespace Controls
         { 
             set 
             {
-                foreach (ManipulatorBinding_c mplr in m_manipulatorBingings.Values)
+                foreach (ManipulatorBinding_c mplr in m_manipulatorBindings.Values)
                 {
                     mplr.Visible = value;
                 }
@@ -104,9 +104,9 @@ namespace Controls
             // Handles in the list that have no binding are skipped.
             foreach (SelectionHandle_c SH in list)
             {
-                if (m_manipulatorBingings.ContainsKey(SH))
+                if (m_manipulatorBindings.ContainsKey(SH))
                 {
-                    m_manipulatorBingings[SH].SetToDefault();
+                    m_manipulatorBindings[SH].SetToDefault();
                 }
             }
         }
@@ -116,7 +116,7 @@ namespace Controls
         /// </summary>
         public void SetDefaultRadiusOnAllPreMadeBends(string radiusStrValIn)
         {
-            foreach (ManipulatorBinding_c mplr in m_manipulatorBingings.Values)
+            foreach (ManipulatorBinding_c mplr in m_manipulatorBindings.Values)
             {
                 mplr.SetManipulatorValue(radiusStrValIn);
             }
@@ -126,7 +126,7 @@ namespace Controls
         /// </summary>
         public void ResetOrigRadiusStatusOnPreMadeBends(string radiusStrValIn)
         {
-            foreach (ManipulatorBinding_c mplr in m_manipulatorBingings.Values)
+            foreach (ManipulatorBinding_c mplr in m_manipulatorBindings.Values)
             {
                 string radiusStrVal = "-Original-";
                 mplr.SetManipulatorValue(radiusStrVal);
@@ -134,7 +134,7 @@ namespace Controls
         }
         public void SetVisibility(System.Windows.Visibility vis)
         {
-            foreach (ManipulatorBinding_c mplr in m_manipulatorBingings.Values)
+            foreach (ManipulatorBinding_c mplr in m_manipulatorBindings.Values)
             {
                 mplr.Visible = vis;
             }

@@ -105,15 +105,12 @@ namespace Controls
                             selected.Add(obj as SelectionHandle_c);
                         }
                     }
-                    foreach (Object obj in selected) {
-                        if (obj is SelectionHandle_c) {
-                            SelectionHandle_c selHandle = obj as SelectionHandle_c;
-                            m_selHandleList.Remove(selHandle);
-                            // The handle leaves the bound list before the coupler is told;
-                            // SelectionsCoupler must be set, or this throws.
-                            SelectionsCoupler.removeSelectedObject(selHandle);
-                            valueChanged = true;
-                        }
+                    foreach (SelectionHandle_c selHandle in selected) {
+                        m_selHandleList.Remove(selHandle);
+                        // The handle leaves the bound list before the coupler is told;
+                        // SelectionsCoupler must be set, or this throws.
+                        SelectionsCoupler.removeSelectedObject(selHandle);
+                        valueChanged = true;
                     }// end foreach
                 }// end if
             }

@@ -49,30 +49,30 @@ namespace Controls
 			if (IsChecked)
 	        {
 				String subkeypath = key.Value;
-				WpfRegistrycontrol p = new WpfRegistrycontrol(subkeypath);
+				WpfRegistrycontrol registry = new WpfRegistrycontrol(subkeypath);
 				int index = RadioItemIndex;
-				p.SetValue(subkeypath, index);
+				registry.SetValue(subkeypath, index);
 			}	
 			else
 			{
 				String subkeypath = key.Value;
-				WpfRegistrycontrol p = new WpfRegistrycontrol(subkeypath);
+				WpfRegistrycontrol registry = new WpfRegistrycontrol(subkeypath);
 				int index = -1;
 				int saved = -1;
-				if (p.GetIntValue(subkeypath, ref saved) && saved == RadioItemIndex)
-					p.SetValue(subkeypath, index);
+				if (registry.GetIntValue(subkeypath, ref saved) && saved == RadioItemIndex)
+					registry.SetValue(subkeypath, index);
 			}
 		}
 
 		public override void TransferParameterFromRegistry(RegistryEnvironmentKey_c key)
 		{
 			String subkeypath = key.Value;
-			WpfRegistrycontrol p = new WpfRegistrycontrol(subkeypath);
+			WpfRegistrycontrol registry = new WpfRegistrycontrol(subkeypath);
 			int index = 0;
 
 			// Only sets IsChecked to true, never clears it, so a failed read or another index
 			// leaves the current state as it is.
-			if(p.GetIntValue(subkeypath, ref index) == true)
+			if(registry.GetIntValue(subkeypath, ref index) == true)
 			{
 				if (index == RadioItemIndex)
 					IsChecked = true;

@@ -58,7 +58,7 @@ namespace Controls
         /// Only orders 1 to 4 have their own colour resource; any other value, including 0, uses
         /// Selection1Color.
         /// </summary>
-        private string SelctionColorName {
+        private string SelectionColorName {
             get {
                 int i = SelectionListOrder;
                 if (i < 1 || i > 4) {
@@ -248,7 +248,7 @@ namespace Controls
                 // colour, and only if they are Rectangles.
                 if (re.IsMatch(element.Name)) {
                     if (element is Rectangle) {
-                        (element as Rectangle).Fill = element.FindResource(SelctionColorName) as SolidColorBrush;
+                        (element as Rectangle).Fill = element.FindResource(SelectionColorName) as SolidColorBrush;
                     }
                 }
             }

@@ -67,13 +67,13 @@ namespace Controls
                     foreach (string s in Enum.GetNames(t)) {
                         // The resource key is the enum type name and member name joined by a
                         // period, as in "Kind.Member".
-                        string key = Ui.FindStringResource(string.Format("{0}.{1}", t.Name, s));
+                        string text = Ui.FindStringResource(string.Format("{0}.{1}", t.Name, s));
                         // If this error happens, check to make sure from the windows.cs file, t.s exists.
                         object enumObj = ec.ConvertFromString(s);
-                        m_enumToString[enumObj] = key;
+                        m_enumToString[enumObj] = text;
                         // If two members share the same text, the later one wins in the reverse
                         // map.
-                        m_stringToEnum[key] = enumObj;                        
+                        m_stringToEnum[text] = enumObj;                        
                     }
                 } else {
                     throw new ApplicationException("Only understand eunum for StringLookupBinding");
